@@ -1,0 +1,136 @@
+using System; 
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace ElleTra
+{
+    [Serializable]
+    public class TopWood : MonoBehaviour
+    {
+        public Container container;   
+        public Piece piece;        
+        public ZNetView znet;       
+        public Inventory inventory;        
+        public int prevAmount = 0;
+        public List<GameObject> shelfSlots = new List<GameObject>();
+        /// <summary>
+        /// One entry per slot index, so the item count must stay within 28 and within
+        /// shelfSlots.Count.
+        /// </summary>
+        public GameObject[] activePotions = new GameObject[28];
+
+     
+
+        private void Start()
+        {
+            piece = GetComponent<Piece>();
+            znet = GetComponent<ZNetView>();
+            container = GetComponent<Container>();
+            if (container==null)
+            {
+                Debug.Log("container  NOT found");
+            }
+            else
+            {
+                // Only direct children named exactly "slot" count, in hierarchy order.
+                foreach (Transform t in transform)
+                {
+                   if (t.name == "slot")
+                   {
+                        shelfSlots.Add(t.gameObject);                       
+                   }
+                }              
+            }
+
+            
+        }
+ 
+
+        void FixedUpdate()
+        {
+            
+            if (container!=null && znet.IsValid())
+            {
+                inventory = container.m_inventory;
+                if(inventory != null)
+                {
+                    List<ItemDrop.ItemData> itemlist = new List<ItemDrop.ItemData>();
+                    itemlist = inventory.GetAllItems();
+                     
+
+                    int ite = itemlist.Count();
+                   
+                    // Every tick first hides all shown models, so an item taken out of the
+                    // container loses its model.
+                    for (int i = 0; i < activePotions.Length; i++)
+                    { 
+                        if (activePotions[i] != null)
+                        {
+                            activePotions[i].SetActive(false);
+                            activePotions[i] = null;
+                        }
+                    }
+                    if (ite > 0)
+                    {
+                        int i = 1;
+                        foreach (ItemDrop.ItemData item in itemlist)
+                        {
+                            // Items fill slots in reverse: with 3 items, the first goes to slot 2
+                            // and the last to slot 0.
+                            int index = (ite - i);
+                            
+                            // A slot with no child named after the item stays empty.
+                            checkSlot(shelfSlots[ite - i], item.m_dropPrefab.name, index);
+                            
+                            i++;
+                        }
+
+               
+
+                        
+
+
+                    }
+ 
+
+
+                }
+
+            }
+           
+        }
+
+
+        void checkSlot(GameObject slot, string name, int index)
+        { 
+                // The same model is already shown at this index, so nothing changes.
+                if (activePotions[index] != null && activePotions[index].name == name)
+                {
+                     return;
+                }
+
+                Transform t = slot.transform.Find(name);
+                if (t == null)
+                {
+                    if (activePotions[index] != null)
+                    {
+                        activePotions[index].SetActive(false);
+                        activePotions[index] = null;
+                    }
+                }
+                else
+                {
+                    if (activePotions[index] != null)
+                    {
+                        activePotions[index].SetActive(false);
+                    }
+                    activePotions[index] = t.gameObject;
+                    activePotions[index].SetActive(true);
+                }
+           
+            
+        }
+
+    }
+}
