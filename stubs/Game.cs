@@ -65,15 +65,8 @@ public class Inventory
 {
     readonly List<ItemDrop.ItemData> items = new List<ItemDrop.ItemData>();
 
-    /// <summary>Adds one item of the prefab, which must carry an ItemDrop.</summary>
-    public void AddItem(GameObject prefab)
-    {
-        items.Add(new ItemDrop.ItemData
-        {
-            m_shared = prefab.GetComponent<ItemDrop>().m_itemData.m_shared,
-            m_dropPrefab = prefab,
-        });
-    }
+    /// <summary>Adds one item whose drop prefab is the given one.</summary>
+    public void AddItem(GameObject prefab) => items.Add(new ItemDrop.ItemData { m_dropPrefab = prefab });
 
     public void RemoveItem(ItemDrop.ItemData item) => items.Remove(item);
 
