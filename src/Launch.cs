@@ -41,7 +41,7 @@ namespace ElleTra
 
 
         [HarmonyPatch(typeof(ZNetScene), "Awake")]
-        public static class ZNetScene_Awake_Path
+        public static class ZNetScene_Awake_Patch
         {
             /// <summary>
             /// As a prefix this runs before ZNetScene.Awake, so the shed is already in m_prefabs
