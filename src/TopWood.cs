@@ -18,7 +18,7 @@ namespace ElleTra
         /// One entry per slot index, so the item count must stay within 28 and within
         /// shelfSlots.Count.
         /// </summary>
-        public GameObject[] activePotions = new GameObject[28];
+        public GameObject[] activeModels = new GameObject[28];
 
      
 
@@ -63,12 +63,12 @@ namespace ElleTra
                    
                     // Every tick first hides all shown models, so an item taken out of the
                     // container loses its model.
-                    for (int i = 0; i < activePotions.Length; i++)
+                    for (int i = 0; i < activeModels.Length; i++)
                     { 
-                        if (activePotions[i] != null)
+                        if (activeModels[i] != null)
                         {
-                            activePotions[i].SetActive(false);
-                            activePotions[i] = null;
+                            activeModels[i].SetActive(false);
+                            activeModels[i] = null;
                         }
                     }
                     if (ite > 0)
@@ -105,7 +105,7 @@ namespace ElleTra
         void checkSlot(GameObject slot, string name, int index)
         { 
                 // The same model is already shown at this index, so nothing changes.
-                if (activePotions[index] != null && activePotions[index].name == name)
+                if (activeModels[index] != null && activeModels[index].name == name)
                 {
                      return;
                 }
@@ -113,20 +113,20 @@ namespace ElleTra
                 Transform t = slot.transform.Find(name);
                 if (t == null)
                 {
-                    if (activePotions[index] != null)
+                    if (activeModels[index] != null)
                     {
-                        activePotions[index].SetActive(false);
-                        activePotions[index] = null;
+                        activeModels[index].SetActive(false);
+                        activeModels[index] = null;
                     }
                 }
                 else
                 {
-                    if (activePotions[index] != null)
+                    if (activeModels[index] != null)
                     {
-                        activePotions[index].SetActive(false);
+                        activeModels[index].SetActive(false);
                     }
-                    activePotions[index] = t.gameObject;
-                    activePotions[index].SetActive(true);
+                    activeModels[index] = t.gameObject;
+                    activeModels[index].SetActive(true);
                 }
            
             
