@@ -55,11 +55,10 @@ namespace ElleTra
                 inventory = container.m_inventory;
                 if(inventory != null)
                 {
-                    List<ItemDrop.ItemData> itemlist = new List<ItemDrop.ItemData>();
-                    itemlist = inventory.GetAllItems();
+                    List<ItemDrop.ItemData> itemlist = inventory.GetAllItems();
                      
 
-                    int ite = itemlist.Count();
+                    int itemCount = itemlist.Count;
                    
                     // Every tick first hides all shown models, so an item taken out of the
                     // container loses its model.
@@ -71,17 +70,17 @@ namespace ElleTra
                             activeModels[i] = null;
                         }
                     }
-                    if (ite > 0)
+                    if (itemCount > 0)
                     {
                         int i = 1;
                         foreach (ItemDrop.ItemData item in itemlist)
                         {
                             // Items fill slots in reverse: with 3 items, the first goes to slot 2
                             // and the last to slot 0.
-                            int index = (ite - i);
+                            int index = itemCount - i;
                             
                             // A slot with no child named after the item stays empty.
-                            checkSlot(shelfSlots[ite - i], item.m_dropPrefab.name, index);
+                            checkSlot(shelfSlots[index], item.m_dropPrefab.name, index);
                             
                             i++;
                         }
